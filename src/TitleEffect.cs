@@ -1,0 +1,6 @@
+public class TitleEffect : MonoBehaviourHelper 
+{ 
+	public void EndEffect() { 
+		gameManager.TitleStart(); 
+	} 
+} 
