@@ -285,11 +285,11 @@ public class StoreRoot : MonoBehaviourHelper
 
     public void Purchase(int stockIdx)
     {
-        _stockIdx = stockIdx;
         if (_isBuying == true)
         {
             return;
         }
+        _stockIdx = stockIdx;
         _isBuying = true;
         _isRestore = false;
 
