@@ -91,7 +91,7 @@ public class GooglePurchaseTemplate
 
 public class GoogleProductTemplate
 {
-    public string SKU, LocalizedPrice;
+    public string LocalizedPrice;
 }
 
 public class AndroidInventory
@@ -127,7 +127,7 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
     public void RetrieveProducDetails()
     {
         foreach (string[] cells in File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "billing_catalog.tsv")).Skip(1).Select(l => l.Split('\t')))
-            Inventory.products[cells[0]] = new GoogleProductTemplate { SKU = cells[0], LocalizedPrice = cells[1] };
+            Inventory.products[cells[0]] = new GoogleProductTemplate { LocalizedPrice = cells[1] };
         answer(() => ActionRetrieveProducsFinished, ok("Inventory refresh done."));
     }
 
