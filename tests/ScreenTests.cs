@@ -89,15 +89,17 @@ public class ScreenTests : GameTest
     public void BottomMenuButtonsTurnOffAndOn()
     {
         BottonMenu menu = Find<BottonMenu>();
+        void AssertButtons(bool enabled, UIButtonColor.State state) =>
+            Assert.All(new[] { "m_invite", "m_achieve", "m_rank", "m_save", "m_load" }, name =>
+                Assert.Equal((enabled, state), (Named(name).GetComponent<UIButton>().enabled, Named(name).GetComponent<UIButton>().state)));
+
         Program.Click("BottonMenu.ButtonOff");
         Assert.False(menu.m_gamecenter);
-        Assert.All(new[] { "m_invite", "m_achieve", "m_rank", "m_save", "m_load" }, name =>
-            Assert.Equal((false, UIButtonColor.State.Disabled), (Named(name).GetComponent<UIButton>().enabled, Named(name).GetComponent<UIButton>().state)));
+        AssertButtons(false, UIButtonColor.State.Disabled);
 
         Program.Click("BottonMenu.ButtonOn");
         Assert.True(menu.m_gamecenter);
-        Assert.All(new[] { "m_invite", "m_achieve", "m_rank", "m_save", "m_load" }, name =>
-            Assert.Equal((true, UIButtonColor.State.Normal), (Named(name).GetComponent<UIButton>().enabled, Named(name).GetComponent<UIButton>().state)));
+        AssertButtons(true, UIButtonColor.State.Normal);
     }
 
     [Theory]
