@@ -6,6 +6,10 @@ using IgaworksUnityAOS;
 /// </summary>
 public class IGAWorksManager : Singleton<IGAWorksManager>
 {
+    // Set once Start has opened the first session, so the pause callback the engine sends right
+    // after Awake does not open a second one.
+    private bool m_sessionStarted;
+
     /// <summary>
     /// Unity calls Awake before Start, so the plugin is initialised and the application start
     /// reported before the first session opens.
@@ -25,6 +29,7 @@ public class IGAWorksManager : Singleton<IGAWorksManager>
         // OnApplicationPause(false) is not relied on to open the first session; it is opened here,
         // after Awake has set up the plugin.
         IgaworksUnityPluginAOS.Common.startSession();
+        m_sessionStarted = true;
         // The user id is the Unity device identifier, so reinstalling or changing devices may
         // change it.
         SetUserId();
@@ -54,7 +59,10 @@ public class IGAWorksManager : Singleton<IGAWorksManager>
         {
             // 앱 시작 또는 앱이 배경에서 실행됨
             Debug.Log("IGAWorksManager go to Foreground");
-            IgaworksUnityPluginAOS.Common.startSession();
+            if (m_sessionStarted)
+            {
+                IgaworksUnityPluginAOS.Common.startSession();
+            }
         }
     }
 

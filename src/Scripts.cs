@@ -360,6 +360,8 @@ public class Loading : UnityEngine.MonoBehaviour
 		GooglePlayConnection.ActionPlayerConnected -= new System.Action(OnPlayerConnected);
 		GooglePlayConnection.ActionPlayerDisconnected -= new System.Action(OnPlayerDisconnected);
 		GooglePlayConnection.ActionConnectionResultReceived -= new System.Action<GooglePlayConnectionResult>(this.OnConnectionResultReceived);
+		AndroidInAppPurchaseManager.ActionBillingSetupFinished -= new System.Action<BillingResult>(this.OnBillingConnected);
+		AndroidInAppPurchaseManager.ActionRetrieveProducsFinished -= new System.Action<BillingResult>(this.OnRetriveProductsFinised);
 	}
 
 	/// <summary>

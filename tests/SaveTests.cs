@@ -79,6 +79,12 @@ public class SaveTests : GameTest
         Host.Run(2.1f);
         Assert.Equal("plain text", File.ReadAllText(Path.Combine(Application.persistentDataPath, "notes")));
         Assert.DoesNotContain("Auto saved : idle", Log);
+
+        auto._autoSaveTime = 0;
+        Host.Run(2.1f);
+        File.Delete(Path.Combine(Application.persistentDataPath, "notes"));
+        Host.Run(1);
+        Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "notes")));
     }
 
     [Fact]

@@ -44,6 +44,17 @@ public class ServiceTests : GameTest
         Assert.Null(Object.FindObjectOfType<Loading>());
     }
 
+    [Fact]
+    public void LeavingTheLoadingSceneBeforeBillingAnswersLeavesNoHandlerOfTheLoader()
+    {
+        Scenes.Register();
+        Host.Load("Loading");
+        Host.Frame();
+        Host.Load("Game");
+        Host.Run(1);
+        Assert.DoesNotContain("$$ OnBillingConnected", Log);
+    }
+
     [Theory]
     [InlineData(NetworkReachability.NotReachable, 0)]
     [InlineData(NetworkReachability.ReachableViaLocalAreaNetwork, 1)]
@@ -65,6 +76,7 @@ public class ServiceTests : GameTest
         Assert.True(Log.IndexOf("Common.startApplication()") < Log.IndexOf("Common.startSession()"));
         Assert.Contains("Common.setUserId(" + SystemInfo.deviceUniqueIdentifier + ")", Log);
         Assert.Contains("LiveOps.requestPopupResource()", Log);
+        Assert.Equal(1, Count("Common.startSession()"));
 
         Host.Pause(true);
         Assert.Contains("Common.endSession()", Log);

@@ -58,7 +58,7 @@ namespace simple
                     UnityEngine.Debug.Log("Auto saved : " + io.debugInfo());
                 }
 
-                if (_autoSaveTime < 0)
+                if (_autoSaveTime <= 0)
                 {
                     break;
                 }
