@@ -77,14 +77,15 @@ public class SaveTests : GameTest
         idle.AddComponent<IOComponent>().fileName = "idle";
         idle.AddComponent<AutoSaveComponent>()._autoSaveTime = 0;
         Host.Run(2.1f);
-        Assert.Equal("plain text", File.ReadAllText(Path.Combine(Application.persistentDataPath, "notes")));
+        string notesFile = Path.Combine(Application.persistentDataPath, "notes");
+        Assert.Equal("plain text", File.ReadAllText(notesFile));
         Assert.DoesNotContain("Auto saved : idle", Log);
 
         auto._autoSaveTime = 0;
         Host.Run(2.1f);
-        File.Delete(Path.Combine(Application.persistentDataPath, "notes"));
+        File.Delete(notesFile);
         Host.Run(1);
-        Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "notes")));
+        Assert.False(File.Exists(notesFile));
     }
 
     [Fact]

@@ -49,10 +49,11 @@ namespace simple
 
         public void read()
         {
-            if (System.IO.File.Exists(IORoot.path(fileName)))
+            string text = IORoot.read(fileName);
+            if (text != null)
             {
-                dataStr = System.IO.File.ReadAllText(IORoot.path(fileName));
-                _data = (Hashtable)IORoot.fromJson(dataStr);
+                dataStr = text;
+                _data = (Hashtable)IORoot.fromJson(text);
             }
         }
 

@@ -45,9 +45,15 @@ namespace simple
             File.WriteAllText(path(fileName), text);
         }
 
+        internal static string read(string fileName)
+        {
+            return File.Exists(path(fileName)) ? File.ReadAllText(path(fileName)) : null;
+        }
+
         internal static Hashtable load(string fileName)
         {
-            return File.Exists(path(fileName)) ? (Hashtable)fromJson(File.ReadAllText(path(fileName))) : null;
+            string text = read(fileName);
+            return text == null ? null : (Hashtable)fromJson(text);
         }
 
         internal static string toJson(object value)
