@@ -7,10 +7,6 @@ public class ReporterGUI : UnityEngine.MonoBehaviour
 {
 	private Reporter reporter;
 
-	public ReporterGUI()
-	{
-	}
-
 	private void Awake()
 	{
 		// Expects a Reporter on the same GameObject. OnGUI uses it every frame.
@@ -27,10 +23,6 @@ public class ReporterGUI : UnityEngine.MonoBehaviour
 public class Rotate : UnityEngine.MonoBehaviour
 {
 	private UnityEngine.Vector3 angle;
-
-	public Rotate()
-	{
-	}
 
 	private void Start()
 	{
@@ -50,10 +42,6 @@ public class Rotate : UnityEngine.MonoBehaviour
 public class BoomEffect : UnityEngine.MonoBehaviour
 {
 	public UnityEngine.GameObject m_rootObj;
-
-	public BoomEffect()
-	{
-	}
 
 	public void EndEffect()
 	{
@@ -80,10 +68,6 @@ public class BottonMenu : MonoBehaviourHelper
 	private UIButton m_load;
 
 	public bool m_gamecenter;
-
-	public BottonMenu()
-	{
-	}
 
 	private void Start()
 	{
@@ -132,10 +116,6 @@ public class ContinuePopup : MonoBehaviourHelper
 
 	[UnityEngine.SerializeField()]
 	private UILabel m_textLabel;
-
-	public ContinuePopup()
-	{
-	}
 
 	private void Start()
 	{
@@ -191,10 +171,6 @@ public class ExitPopup : MonoBehaviourHelper
 
 	[UnityEngine.SerializeField()]
 	private MenuRoot m_menuRoot;
-
-	public ExitPopup()
-	{
-	}
 
 	public void Open()
 	{
@@ -252,10 +228,6 @@ public class KeyEffect : MonoBehaviourHelper
 {
 	public UnityEngine.GameObject m_rootObj;
 
-	public KeyEffect()
-	{
-	}
-
 	public void EndEffect()
 	{
 		// The interstitial shows only for players who spent under 500 and are past level 10. For
@@ -273,10 +245,6 @@ public class KeyEffect2 : UnityEngine.MonoBehaviour
 {
 	[UnityEngine.SerializeField()]
 	private UILabel m_label;
-
-	public KeyEffect2()
-	{
-	}
 
 	public void KeyNumber(int number)
 	{
@@ -306,10 +274,6 @@ public class Loading : UnityEngine.MonoBehaviour
 	private bool bLoadEnd;
 
 	private MyIOSManager m_iosManager;
-
-	public Loading()
-	{
-	}
 
 	private void Start()
 	{
@@ -496,10 +460,6 @@ public class LocalTable : DocsDataSingleton<LocalTable>
 {
 	private const string TEXT = "text";
 
-	public LocalTable()
-	{
-	}
-
 	private void Start()
 	{
 		UnityEngine.Debug.Log("OnLoadSuccess() LocalTable;");
@@ -614,10 +574,6 @@ public class LocalTable : DocsDataSingleton<LocalTable>
 
 public class LupinShield : UnityEngine.MonoBehaviour
 {
-	public LupinShield()
-	{
-	}
-
 	public void EndShield()
 	{
 		this.gameObject.SetActive(false);
