@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using DocsPin;
 using UnityEngine;
@@ -277,10 +276,10 @@ public class Loading : UnityEngine.MonoBehaviour
 
 	private void Start()
 	{
-		GooglePlayConnection.ActionPlayerConnected += new System.Action(this.OnPlayerConnected);
-		GooglePlayConnection.ActionPlayerDisconnected += new System.Action(this.OnPlayerDisconnected);
-		GooglePlayConnection.ActionConnectionResultReceived += new System.Action<GooglePlayConnectionResult>(this.OnConnectionResultReceived);
-		AndroidInAppPurchaseManager.ActionBillingSetupFinished += new System.Action<BillingResult>(this.OnBillingConnected);
+		GooglePlayConnection.ActionPlayerConnected += this.OnPlayerConnected;
+		GooglePlayConnection.ActionPlayerDisconnected += this.OnPlayerDisconnected;
+		GooglePlayConnection.ActionConnectionResultReceived += this.OnConnectionResultReceived;
+		AndroidInAppPurchaseManager.ActionBillingSetupFinished += this.OnBillingConnected;
 		TimeManager timeManager = Singleton<TimeManager>.instance;
 		this.StartCoroutine(this.PrepareGame());
 	}
@@ -299,7 +298,7 @@ public class Loading : UnityEngine.MonoBehaviour
 			this.fStartTimeOut = this.fStartTimeOut + UnityEngine.Time.deltaTime;
 			// Fallback if billing never reports product details: after 7 seconds of step 2, force
 			// the store flag so LoadStore ends and loading goes on without the store.
-			if ((double)this.fStartTimeOut > 7)
+			if (this.fStartTimeOut > 7)
 			{
 				this.fStartTimeOut = 0f;
 				this._loadStore = true;
@@ -311,7 +310,7 @@ public class Loading : UnityEngine.MonoBehaviour
 			// Second timeout: if sign-in has not answered 10 seconds after ProgressStart, open the
 			// game scene anyway. The timer is zeroed at each step change, so both timeouts count
 			// from the start of their own step.
-			if ((double)this.fStartTimeOut > 10)
+			if (this.fStartTimeOut > 10)
 			{
 				this.fStartTimeOut = 0f;
 				this.GotoStage();
@@ -321,11 +320,11 @@ public class Loading : UnityEngine.MonoBehaviour
 
 	private void OnDestroy()
 	{
-		GooglePlayConnection.ActionPlayerConnected -= new System.Action(OnPlayerConnected);
-		GooglePlayConnection.ActionPlayerDisconnected -= new System.Action(OnPlayerDisconnected);
-		GooglePlayConnection.ActionConnectionResultReceived -= new System.Action<GooglePlayConnectionResult>(this.OnConnectionResultReceived);
-		AndroidInAppPurchaseManager.ActionBillingSetupFinished -= new System.Action<BillingResult>(this.OnBillingConnected);
-		AndroidInAppPurchaseManager.ActionRetrieveProducsFinished -= new System.Action<BillingResult>(this.OnRetriveProductsFinised);
+		GooglePlayConnection.ActionPlayerConnected -= this.OnPlayerConnected;
+		GooglePlayConnection.ActionPlayerDisconnected -= this.OnPlayerDisconnected;
+		GooglePlayConnection.ActionConnectionResultReceived -= this.OnConnectionResultReceived;
+		AndroidInAppPurchaseManager.ActionBillingSetupFinished -= this.OnBillingConnected;
+		AndroidInAppPurchaseManager.ActionRetrieveProducsFinished -= this.OnRetriveProductsFinised;
 	}
 
 	/// <summary>
@@ -333,7 +332,7 @@ public class Loading : UnityEngine.MonoBehaviour
 	/// it waits for the store or the timeout. Step 3 hands over to Update, which starts the
 	/// sign-in.
 	/// </summary>
-	private System.Collections.IEnumerator PrepareGame()
+	private IEnumerator PrepareGame()
 	{
 		nStep = 1;
 		UnityEngine.Debug.Log("PrepareGame 1");
@@ -400,12 +399,12 @@ public class Loading : UnityEngine.MonoBehaviour
 
 	private void OnPlayerConnected()
 	{
-		UnityEngine.Debug.Log(String.Concat(new string[] { "Player Connected : ", SA_Singleton<GooglePlayManager>.Instance.player.name, "(", SA_Singleton<GooglePlayManager>.Instance.currentAccount, ")" }));
+		UnityEngine.Debug.Log("Player Connected : " + SA_Singleton<GooglePlayManager>.Instance.player.name + "(" + SA_Singleton<GooglePlayManager>.Instance.currentAccount + ")");
 	}
 
 	private void OnConnectionResultReceived(GooglePlayConnectionResult result)
 	{
-		UnityEngine.Debug.Log(String.Concat("ConnectionResult :  ", result.code.ToString()));
+		UnityEngine.Debug.Log("ConnectionResult :  " + result.code.ToString());
 		if (result.IsSuccess)
 		{
 			UnityEngine.Debug.Log("Connected!");
@@ -414,7 +413,7 @@ public class Loading : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			UnityEngine.Debug.Log(String.Concat("Connection failed with code : ", result.code.ToString()));
+			UnityEngine.Debug.Log("Connection failed with code : " + result.code.ToString());
 			this.GotoStage();
 		}
 	}
@@ -422,25 +421,24 @@ public class Loading : UnityEngine.MonoBehaviour
 	private void OnBillingConnected(BillingResult result)
 	{
 		// One-shot handler. It removes itself so a later billing setup event does not request
-		// products again. Removing a new delegate works because delegates compare equal by target
-		// and method.
-		AndroidInAppPurchaseManager.ActionBillingSetupFinished -= new System.Action<BillingResult>(this.OnBillingConnected);
+		// products again.
+		AndroidInAppPurchaseManager.ActionBillingSetupFinished -= this.OnBillingConnected;
 		// On failure nothing sets the store flag, so loading waits for the 7 second fallback in
 		// Update.
 		if (result.isSuccess)
 		{
 			UnityEngine.Debug.Log("$$ OnBillingConnected : isSuccess = true");
 			AndroidInAppPurchaseManager.Instance.RetrieveProducDetails();
-			AndroidInAppPurchaseManager.ActionRetrieveProducsFinished += new System.Action<BillingResult>(this.OnRetriveProductsFinised);
+			AndroidInAppPurchaseManager.ActionRetrieveProducsFinished += this.OnRetriveProductsFinised;
 		}
-		UnityEngine.Debug.Log(String.Concat(new string[] { "$$ OnBillingConnected Connection Responce: ", result.response.ToString(), " $$ ", result.message }));
+		UnityEngine.Debug.Log("$$ OnBillingConnected Connection Responce: " + result.response.ToString() + " $$ " + result.message);
 	}
 
 	private void OnRetriveProductsFinised(BillingResult result)
 	{
-		AndroidInAppPurchaseManager.ActionRetrieveProducsFinished -= new System.Action<BillingResult>(this.OnRetriveProductsFinised);
+		AndroidInAppPurchaseManager.ActionRetrieveProducsFinished -= this.OnRetriveProductsFinised;
 		this._loadStore = true;
-		UnityEngine.Debug.Log(String.Concat(new string[] { "$$ OnRetriveProductsFinised Connection Responce: ", result.response.ToString(), " $$ ", result.message }));
+		UnityEngine.Debug.Log("$$ OnRetriveProductsFinised Connection Responce: " + result.response.ToString() + " $$ " + result.message);
 	}
 
 	private void GotoStage()
