@@ -555,7 +555,7 @@ public class LocalTable : DocsDataSingleton<LocalTable>
 
 	public static string text(string key)
 	{
-		return DocsDataSingleton<LocalTable>.instance.getText(key);
+		return instance.getText(key);
 	}
 
 	public string getText(string key)
@@ -565,7 +565,7 @@ public class LocalTable : DocsDataSingleton<LocalTable>
 		{
 			return null;
 		}
-		return this.get<string>(key, "text");
+		return this.get<string>(key, TEXT);
 	}
 }
 
