@@ -524,7 +524,7 @@ public class StoreRoot : MonoBehaviourHelper
                 form.AddField("ORDERID", result.purchase.orderId);
                 form.AddField("PRICE", StockPrice(stockIdx));
 
-                WWW www2 = new WWW("http://store-server.example/google_payout", form);
+                new WWW("http://store-server.example/google_payout", form);
             }
             else
             {
@@ -580,7 +580,7 @@ public class StoreRoot : MonoBehaviourHelper
                 form.AddField("TRANSACTION_ID", result.TransactionIdentifier);
                 form.AddField("PRICE", StockPrice(stockIdx));
 
-                WWW www2 = new WWW("http://store-server.example/apple_payout", form);
+                new WWW("http://store-server.example/apple_payout", form);
             }
             else
             {

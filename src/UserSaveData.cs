@@ -101,8 +101,7 @@ public class UserSaveData : SerializedMonoBehaviour
         jsonUser.Add("_userPlayTime", new SimpleJSON.JSONData(_userPlayTime.ToString()));
 
         Debug.Log("json = " + jsonClass.ToString());
-        string json = System.Convert.ToBase64String(easy.Crypto.encrypt(jsonClass.ToString(), _encryptKey));
-        return json;
+        return System.Convert.ToBase64String(easy.Crypto.encrypt(jsonClass.ToString(), _encryptKey));
     }
 
     public bool SetDataJson(string jsonstr)
