@@ -28,8 +28,6 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Console.SetOut(_console);
-        Host.Reset();
-        GameServer.Start();
     }
 
     protected string Log => _log.ToString();
